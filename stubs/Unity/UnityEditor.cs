@@ -87,7 +87,7 @@ namespace UnityEditor
 
 		public static void LabelField(GUIContent label, GUIStyle style)
 		{
-			Event.Draw("Label: " + label.text);
+			Event.Draw("Label: " + (label.image == null ? "" : "image " + label.image.width + "x" + label.image.height + ", ") + label.text);
 		}
 	}
 
