@@ -392,7 +392,7 @@ namespace RenveNor
 				thumbRect = new Rect(rawRect.x+3, rawRect.y+75+6, 75, 14);
 				if (GUI.Button(thumbRect, "Web Demo", EditorStyles.miniButton))
 				{
-					Application.OpenURL(webDemoLink+"?ref=welcome");
+					Application.OpenURL((string.IsNullOrEmpty(webDemoLink) ? assetStoreLink : webDemoLink)+"?ref=welcome");
 				}
 				
 				// buy link
@@ -405,6 +405,7 @@ namespace RenveNor
 		}
 		
 		private static List<AssetData> assetsDataList = new List<AssetData>();
+		private static Texture2D headerTexture;
 		private const string WindowTitle = "LANVODOR Assets: Welcome to MatCap Shaders Pack";
 
 		private const string WindowPath = "Window/LANVODOR Assets/Welcome Screens/MatCap Shaders Pack";
@@ -564,8 +565,11 @@ namespace RenveNor
 			}
 			EditorGUILayout.EndHorizontal();
 			
-			// Runs on every GUI event, so a new header texture is loaded each time.
-			Texture2D headerTexture = Tools.LoadDllTexture("header_matcap.png", 501, 56);
+			// Loaded on the first GUI event and kept, since each load makes a new texture.
+			if (headerTexture == null)
+			{
+				headerTexture = Tools.LoadDllTexture("header_matcap.png", 501, 56);
+			}
 			if (headerTexture != null)
 			{
 				GUI.DrawTexture(GUILayoutUtility.GetRect(headerTexture.width, headerTexture.height), headerTexture);

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEditor;
+using UnityEngine;
 using Xunit;
 
 namespace RenveNor.Tests
@@ -68,6 +70,18 @@ namespace RenveNor.Tests
 			Assert.Equal(2, rows.Length);
 			Assert.Equal(6, Regex.Matches(rows[0], ": Asset Store\n").Count);
 			Assert.Single(Regex.Matches(rows[1], ": Asset Store\n"));
+		}
+
+		[Fact]
+		public void WindowLoadsNoNewTextureOnLaterEvents()
+		{
+			WelcomeWindow_MatCap window = EditorWindow.GetWindow<WelcomeWindow_MatCap>(true, "");
+			window.SendEvent(new UnityEngine.Event { type = EventType.Layout });
+			int textures = Resources.FindObjectsOfTypeAll<Texture2D>().Length;
+			window.SendEvent(new UnityEngine.Event { type = EventType.Repaint });
+			window.SendEvent(new UnityEngine.Event { type = EventType.Layout });
+
+			Assert.Equal(textures, Resources.FindObjectsOfTypeAll<Texture2D>().Length);
 		}
 
 		[Fact]

@@ -1,13 +1,30 @@
 // Stand-in for the Unity Editor: the UnityEngine members that src/Tools.cs and the example call.
 // Each IMGUI call that draws writes one line to standard output during a Repaint event.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
 {
 	public class Object
 	{
+		// Every object made; none is ever destroyed.
+		internal static readonly List<Object> _Loaded = new List<Object>();
 		public HideFlags hideFlags;
+
+		public Object()
+		{
+			_Loaded.Add(this);
+		}
+	}
+
+	public static class Resources
+	{
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			return Object._Loaded.OfType<T>().ToArray();
+		}
 	}
 
 	public class ScriptableObject : Object
