@@ -22,8 +22,6 @@ namespace RenveNor
 
 		public static Texture2D LoadDllTexture(string resourceName, int width, int height)
 		{
-			Assembly asm = Assembly.GetExecutingAssembly();
-			
 			// Calls the private Stream overload of the same name, which resolves the embedded
 			// resource.
 			Stream stream = LoadDllTexture(resourceName);
@@ -54,8 +52,6 @@ namespace RenveNor
 
 		public static string LoadDllText(string resourceName)
 		{
-			Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
-
 			Stream stream = LoadDllTexture(resourceName);
 			if (stream == null)
 			{
