@@ -22,9 +22,7 @@ namespace RenveNor
 
 		public static Texture2D LoadDllTexture(string resourceName, int width, int height)
 		{
-			// Calls the private Stream overload of the same name, which resolves the embedded
-			// resource.
-			Stream stream = LoadDllTexture(resourceName);
+			Stream stream = LoadDllResource(resourceName);
 			
 			if (stream == null)
 			{
@@ -52,7 +50,7 @@ namespace RenveNor
 
 		public static string LoadDllText(string resourceName)
 		{
-			Stream stream = LoadDllTexture(resourceName);
+			Stream stream = LoadDllResource(resourceName);
 			if (stream == null)
 			{
 				return null;
@@ -70,7 +68,7 @@ namespace RenveNor
 			return txt;
 		}
 
-		private static Stream LoadDllTexture(string resourceName)
+		private static Stream LoadDllResource(string resourceName)
 		{
 			// The manifest name is the fixed prefix plus the file name; a name without that
 			// embedded resource returns null and only logs an error.
