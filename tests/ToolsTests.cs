@@ -28,7 +28,7 @@ namespace RenveNor.Tests
 			return output.ToString();
 		}
 
-		#region /* Job 6: resource loading */
+		#region /* Resource loading */
 
 		[Fact]
 		public void LoadsEmbeddedTextureAtItsOwnSizeAndEmbeddedText()
@@ -62,7 +62,7 @@ namespace RenveNor.Tests
 
 		#endregion
 
-		#region /* Job 7: GUI helpers */
+		#region /* GUI helpers */
 
 		[Fact]
 		public void StylesAreMadeOnceAndSeparatorDrawsTheSkinsTwoLines()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace RenveNor.Tests
 {
-	// Jobs 1 to 5, each through the built example: one run is one editor session in a project folder.
+	// Each through the built example: one run is one editor session in a project folder.
 	public class WelcomeWindowTests : IDisposable
 	{
 		private const string MenuPath = "Window/LANVODOR Assets/Welcome Screens/MatCap Shaders Pack";
