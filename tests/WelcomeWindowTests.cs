@@ -9,7 +9,7 @@ using Xunit;
 
 namespace RenveNor.Tests
 {
-	// Each through the built example: one run is one editor session in a project folder.
+	// Run() starts the built example: one run is one editor session in a project folder.
 	public class WelcomeWindowTests : IDisposable
 	{
 		private const string MenuPath = "Window/LANVODOR Assets/Welcome Screens/MatCap Shaders Pack";
